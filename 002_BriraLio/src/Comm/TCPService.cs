@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace BriraLio.Comm
+{
+    public class TCPService
+    {
+        public delegate void GetCommandHandler(TcpClient listener, NetworkStream stream, String Data);
+        public event GetCommandHandler Receive;
+
+        private TcpListener Listener;
+        private List<TcpClient> Clients = new List<TcpClient>();
+
+        public string Addr { get; set; }
+        public int Port { get; set; }
+
+        public void Start()
+        {
+            Listener = new TcpListener(IPAddress.Parse(Addr), Port);
+            Listener.Start();
+
+            Thread th = new Thread(AcceptLoop);
+            th.IsBackground = true;
+            th.Start();
+        }
+
+        private void AcceptLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = Listener.AcceptTcpClient();
+                    lock (Clients)
+                    {
+                        Clients.Add(client);
+                    }
+                    Thread th = new Thread(() => ReadLoop(client));
+                    th.IsBackground = true;
+                    th.Start();
+                }
+            }
+            catch { }
+        }
+
+        private void ReadLoop(TcpClient client)
+        {
+            byte[] buf = new byte[4096];
+            int n;
+            try
+            {
+                NetworkStream stream = client.GetStream();
+                while ((n = stream.Read(buf, 0, buf.Length)) > 0)
+                {
+                    Receive?.Invoke(client, stream, Encoding.UTF8.GetString(buf, 0, n));
+                }
+            }
+            catch { }
+
+            lock (Clients)
+            {
+                Clients.Remove(client);
+            }
+            client.Close();
+        }
+
+        public void Transmit(TcpClient client, string str)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(str);
+            client.GetStream().Write(data, 0, data.Length);
+        }
+
+        public void Stop()
+        {
+            if (Listener != null)
+            {
+                Listener.Stop();
+            }
+            lock (Clients)
+            {
+                foreach (TcpClient client in Clients)
+                {
+                    client.Close();
+                }
+                Clients.Clear();
+            }
+        }
+    }
+}
