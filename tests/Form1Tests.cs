@@ -43,6 +43,11 @@ public class Form1Tests : IDisposable
         typeof(Form1).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { null, EventArgs.Empty });
     }
 
+    static NoteStoreWrapper Store
+    {
+        get { return new StoreFactory(new Uri("http://localhost/"), "", "").CreateNoteStore(); }
+    }
+
     string Status
     {
         get { return Field<ToolStripStatusLabel>("StatusText1").Text; }
@@ -78,10 +83,9 @@ public class Form1Tests : IDisposable
     [Fact]
     public void LoginListsTheFirst100NotesAndRefusesAnEmptyPassword()
     {
-        NoteStoreWrapper store = new StoreFactory(new Uri("http://localhost/"), "", "").CreateNoteStore();
         for (int i = 0; i < 101; i++)
         {
-            store.CreateNote(new Evernote.EDAM.Type.Note() { Title = "note" + i });
+            Store.CreateNote(new Evernote.EDAM.Type.Note() { Title = "note" + i });
         }
 
         Login("secret");
@@ -99,10 +103,8 @@ public class Form1Tests : IDisposable
         Login("secret");
         NewNote("memo");
         Assert.Equal(new[] { "memo" }, Titles);
-
-        NoteStoreWrapper store = new StoreFactory(new Uri("http://localhost/"), "", "").CreateNoteStore();
-        Evernote.EDAM.Type.Note note = store.FindNotes(new Evernote.EDAM.NoteStore.NoteFilter(), 0, 1).Notes[0];
-        Assert.Equal(store.GetDefaultNotebook().Guid, note.NotebookGuid);
+        Evernote.EDAM.Type.Note note = Store.FindNotes(new Evernote.EDAM.NoteStore.NoteFilter(), 0, 1).Notes[0];
+        Assert.Equal(Store.GetDefaultNotebook().Guid, note.NotebookGuid);
         Assert.EndsWith("><div></div></en-note>", note.Content);
     }
 
@@ -117,7 +119,7 @@ public class Form1Tests : IDisposable
 
         Field<ComboBox>("EN_NoteList").SelectedIndex = 0;
         Click("SetPage_Click");
-        Assert.Equal(36, Field<string>("Note_BaseID").Length);
+        Assert.Equal(Store.FindNotes(new Evernote.EDAM.NoteStore.NoteFilter(), 0, 1).Notes[0].Guid, Field<string>("Note_BaseID"));
         Assert.False(Field<GroupBox>("LoginGroup").Enabled);
         Assert.False(Field<ComboBox>("EN_NoteList").Enabled);
         Assert.True(Field<Button>("ResetPage").Enabled);
@@ -160,8 +162,7 @@ public class Form1Tests : IDisposable
             itbc.Stop();
         }
 
-        NoteStoreWrapper store = new StoreFactory(new Uri("http://localhost/"), "", "").CreateNoteStore();
-        Assert.EndsWith("<div></div><div>a:bcd</div></en-note>", store.GetNote(Field<string>("Note_BaseID"), true).Content);
+        Assert.EndsWith("<div></div><div>a:bcd</div></en-note>", Store.GetNote(Field<string>("Note_BaseID"), true).Content);
     }
 
     // Sends the lines as ITBC does, waits until all of them have reached the form, then lets
