@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using BriraLio;
 using Xunit;
 
@@ -41,8 +42,11 @@ public class BriraLioTests
             {
                 NetworkStream ns = tcp.GetStream();
                 ns.ReadTimeout = 5000;
-                byte[] cmd = Encoding.UTF8.GetBytes("@CMD:INPUTTEXT:hello\n");
-                ns.Write(cmd, 0, cmd.Length);
+                // The command arrives in two reads, cut inside the character "é".
+                byte[] cmd = Encoding.UTF8.GetBytes("@CMD:INPUTTEXT:héllo\n");
+                ns.Write(cmd, 0, 17);
+                Thread.Sleep(300);
+                ns.Write(cmd, 17, cmd.Length - 17);
                 byte[] buf = new byte[256];
                 Assert.Equal("@CMD:OK:\n", Encoding.UTF8.GetString(buf, 0, ns.Read(buf, 0, buf.Length)));
             }
@@ -58,7 +62,7 @@ public class BriraLioTests
                 {
                     replies.Add(Encoding.UTF8.GetString(udp.Receive(ref from)));
                 }
-                Assert.Equal(new[] { "@CMD:PUT-LINE-START\n", "@CMD:PUT-LINE-ADD:hello\n", "@CMD:PUT-LINE-END\n" }, replies);
+                Assert.Equal(new[] { "@CMD:PUT-LINE-START\n", "@CMD:PUT-LINE-ADD:héllo\n", "@CMD:PUT-LINE-END\n" }, replies);
             }
         }
         finally
@@ -108,8 +112,8 @@ public class BriraLioTests
     {
         ITBC_core core = new ITBC_core();
         Run(core, "@CMD:INPUTTEXT:first@[CR]abcdefghi");
-        Assert.Equal("first\r\nabcde\r\nfghi\r\n", core.GetTextStringText(10, 4, false));
-        Assert.Equal("abcde\r\nfghi\r\n", core.GetTextStringText(2, 4, false));
+        Assert.Equal("first\r\nabcde\r\nfghi\r\n", core.GetTextStringText(10, 5, false));
+        Assert.Equal("abcde\r\nfghi\r\n", core.GetTextStringText(2, 5, false));
 
         core.AdjustBackLog(1);
         Assert.Equal("abcdefghi\r\n", core.GetTextStringText(10, 40, false));
@@ -120,9 +124,9 @@ public class BriraLioTests
     {
         ITBC_core core = new ITBC_core();
         Run(core, "@CMD:INPUTTEXT:abcd」ef");
-        Assert.Equal("abcd\r\n」ef\r\n", core.GetTextStringText(10, 3, false));
+        Assert.Equal("abcd\r\n」ef\r\n", core.GetTextStringText(10, 4, false));
         core.ExecuteHyph = true;
-        Assert.Equal("abcd」\r\nef\r\n", core.GetTextStringText(10, 3, false));
+        Assert.Equal("abcd」\r\nef\r\n", core.GetTextStringText(10, 4, false));
     }
 
     [Fact]

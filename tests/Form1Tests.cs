@@ -146,13 +146,17 @@ public class Form1Tests : IDisposable
                 NetworkStream ns = peer.GetStream();
                 ns.ReadTimeout = 5000;
 
-                Send(ns, "INPUT:'lost'\n");
-                Assert.StartsWith("エラー：", Status);
+                // With no note chosen the update fails, and the next line is still answered.
+                Send(ns, Encoding.UTF8.GetBytes("INPUT:'lost'\nUsername:\n"));
+                Assert.Equal("\n", Receive(ns));
 
                 Field<ComboBox>("EN_NoteList").SelectedIndex = 0;
                 Click("SetPage_Click");
-                Send(ns, "Username:\nREADY:1\nINPUT:'a[COLON]b'\nINPUTadd:'cd'\n");
-                Assert.Equal("\n", Receive(ns));
+                // The first read ends inside the line and inside the character "あ".
+                byte[] text = Encoding.UTF8.GetBytes("INPUT:'a[COLON]<b'\nINPUTadd:'cあ'\nREADY:1\n");
+                int cut = Encoding.UTF8.GetByteCount("INPUT:'a[COLON]<b'\nINPUTadd:'c") + 1;
+                Send(ns, text.Take(cut).ToArray());
+                Send(ns, text.Skip(cut).ToArray());
                 Click("ITBC_Timer_Tick");
                 Assert.Equal("DUMMYDATA\n", Receive(ns));
             }
@@ -162,14 +166,13 @@ public class Form1Tests : IDisposable
             itbc.Stop();
         }
 
-        Assert.EndsWith("<div></div><div>a:bcd</div></en-note>", Store.GetNote(Field<string>("Note_BaseID"), true).Content);
+        Assert.EndsWith("<div></div><div>a:&lt;bcあ</div></en-note>", Store.GetNote(Field<string>("Note_BaseID"), true).Content);
     }
 
     // Sends the lines as ITBC does, waits until all of them have reached the form, then lets
     // the form's timer tick once.
-    void Send(NetworkStream ns, string lines)
+    void Send(NetworkStream ns, byte[] data)
     {
-        byte[] data = Encoding.UTF8.GetBytes(lines);
         ns.Write(data, 0, data.Length);
         for (int i = 0; i < 100 && Form.netSocket.Available < data.Length; i++)
         {

@@ -36,6 +36,14 @@ namespace EN_ITBC2
         /// Counts re-login attempts after failed writes. It is reset after 5.
         /// </summary>
         int Retry_Counter;
+        /// <summary>
+        /// Decodes the bytes read from ITBC and keeps a character that is split across reads.
+        /// </summary>
+        Decoder ITBC_Decoder = Encoding.UTF8.GetDecoder();
+        /// <summary>
+        /// The received text after its last '\n', kept until the rest of its line arrives.
+        /// </summary>
+        string ITBC_Rest = "";
 
         //コンストラクタ
         public Form1()
@@ -113,6 +121,8 @@ namespace EN_ITBC2
             {
                 ContentCurrent = "";
             }
+            // The text is escaped, so characters such as '<' and '&' stay text in the note.
+            addNoteMsg = System.Security.SecurityElement.Escape(addNoteMsg);
             //改行を生成する場所を治療する
             addNoteMsg = addNoteMsg.Replace("\n", "</div><div>");
             // An empty div collapses when shown, so it gets a br to keep the blank line. For
@@ -140,7 +150,7 @@ namespace EN_ITBC2
             rs.Content = ContentCurrent;
 
             // The time is set as milliseconds since 1970-01-01.
-            rs.Updated = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            rs.Updated = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
             _noteStore.UpdateNote(rs);
 
             StatusText1.Text = "Evernoteのノートを更新しました。";
@@ -184,6 +194,7 @@ namespace EN_ITBC2
               "<div></div>" +
               "</en-note>";
 
+            newNote.Created = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
             newNote.Updated = newNote.Created; // ノートの作成日を設定する
             _noteStore.CreateNote(newNote); //Evernoteにインポート
 
@@ -209,22 +220,23 @@ namespace EN_ITBC2
 
             UserStoreWrapper _userStore = sf.CreateUserStore(); ;
 
-            // The version check runs before sign-in. A null return leaves Evernote_Base null, and
-            // every Evernote helper then returns early.
-            if (!_userStore.CheckVersion())
-            {
-                StatusText1.Text = "ログイン失敗：Evernote APIのバージョンがあいません。";
-                return null;
-            }
-
             try
             {
+                // The version check runs before sign-in. A null return leaves Evernote_Base null,
+                // and every Evernote helper then returns early.
+                if (!_userStore.CheckVersion())
+                {
+                    StatusText1.Text = "ログイン失敗：Evernote APIのバージョンがあいません。";
+                    return null;
+                }
+
                 _userStore.Authenticate(UserID,Pass);
                 StatusText1.Text = "Evernoteにログインしました。";
             }
             catch(Exception e1)
             {
-                // Any failure while authenticating is reported as a wrong ID or password.
+                // Any failure while checking the version or authenticating, such as an
+                // unreachable service, is reported as a wrong ID or password.
                 StatusText1.Text = "IDまたはパスワードが違います。";
                 return null;
             }
@@ -285,6 +297,8 @@ namespace EN_ITBC2
             try
             {
                 Ready = false;
+                ITBC_Decoder.Reset();
+                ITBC_Rest = "";
                 // The text-input program is expected on local port 6970.
                 netSocket.Connect("127.0.0.1",6970);        
             }
@@ -356,12 +370,16 @@ namespace EN_ITBC2
                         byte[] read_buf = new byte[2048];
                         Array.Clear(read_buf, 0, 2048);
                         int n = ns_wiget.Read(read_buf, 0, read_buf.Length);
-                        string s1 = System.Text.Encoding.UTF8.GetString(read_buf);
-                        string s2 = System.Text.Encoding.UTF8.GetString(read_buf);
+                        // Only the n bytes read are decoded.
+                        char[] read_chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(n)];
+                        string s1 = new string(read_chars, 0, ITBC_Decoder.GetChars(read_buf, 0, n, read_chars, 0));
+                        string s2 = ITBC_Rest + s1;
 
                         string[] lines = s2.Split('\n');
+                        // The last part has no '\n' yet, so it waits for the rest of its line.
+                        ITBC_Rest = lines[lines.Length - 1];
 
-                        for (int i = 0; i < lines.Count(); i++)
+                        for (int i = 0; i < lines.Count() - 1; i++)
                         {
                             string s4 = lines[i];
                             // Split on ':' before unescaping, so [COLON] and [K] can carry a
@@ -404,13 +422,22 @@ namespace EN_ITBC2
                                         StatusText1.Text = "[ITBC2]:ITBCデータ受信";
                                         // INPUTadd continues the last line of the note, and INPUT
                                         // starts a new line.
-                                        if (sbs2[0] == "INPUTadd")
+                                        try
                                         {
-                                            Evernote_Update(Evernote_Base, Note_BaseID, NewNote,false);
+                                            if (sbs2[0] == "INPUTadd")
+                                            {
+                                                Evernote_Update(Evernote_Base, Note_BaseID, NewNote,false);
+                                            }
+                                            else
+                                            {
+                                                Evernote_Update(Evernote_Base, Note_BaseID, NewNote, true);
+                                            }
                                         }
-                                        else
+                                        catch (Exception ex)
                                         {
-                                            Evernote_Update(Evernote_Base, Note_BaseID, NewNote, true);
+                                            // The failed text is lost, and the lines after it are
+                                            // still handled.
+                                            StatusText1.Text = "エラー：" + ex.Message;
                                         }
                                     }
                                 }

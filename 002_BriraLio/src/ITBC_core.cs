@@ -335,12 +335,12 @@ namespace BriraLio
 
                 foreach (char BL in BL_Line)
                 {
-                    if (bufCount > Width)
+                    if (bufCount >= Width)
                     {
                         fa = true;
                         if (ExecuteHyphenation)
                         {
-                            if (HyphenationF.IndexOf(BL) > 0)
+                            if (HyphenationF.IndexOf(BL) >= 0)
                             {
                                 fa = false;
                             }
@@ -360,7 +360,7 @@ namespace BriraLio
                     {
                         if ((!(buf.Length > 0)) && (leftStr.Count > 0))
                         {
-                            if (HyphenationH.IndexOf(BL) > 0)
+                            if (HyphenationH.IndexOf(BL) >= 0)
                             {
                                 fb = false;
                             }

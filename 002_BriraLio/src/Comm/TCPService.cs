@@ -50,13 +50,23 @@ namespace BriraLio.Comm
         private void ReadLoop(TcpClient client)
         {
             byte[] buf = new byte[4096];
+            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
+            //読み取りをまたいだ文字と行は、残りが届くまで持ち越す
+            Decoder decoder = Encoding.UTF8.GetDecoder();
+            string rest = "";
             int n;
             try
             {
                 NetworkStream stream = client.GetStream();
                 while ((n = stream.Read(buf, 0, buf.Length)) > 0)
                 {
-                    Receive?.Invoke(client, stream, Encoding.UTF8.GetString(buf, 0, n));
+                    string text = rest + new string(chars, 0, decoder.GetChars(buf, 0, n, chars, 0));
+                    int end = text.LastIndexOf('\n') + 1;
+                    rest = text.Substring(end);
+                    if (end > 0)
+                    {
+                        Receive?.Invoke(client, stream, text.Substring(0, end));
+                    }
                 }
             }
             catch { }
