@@ -218,7 +218,7 @@ namespace EN_ITBC2
         {
             StoreFactory sf = new StoreFactory(new Uri("http://evernote.com/"), "YOUR_CONSUMER_KEY", "YOUR_CONSUMER_SECRET");
 
-            UserStoreWrapper _userStore = sf.CreateUserStore(); ;
+            UserStoreWrapper _userStore = sf.CreateUserStore();
 
             try
             {
@@ -254,7 +254,7 @@ namespace EN_ITBC2
             List<string> NoteName = Evernote_Listup(Evernote_Base);
             for (int i = 0; i < NoteName.Count; i++)
             {
-                this.EN_NoteList.Items.Add(NoteName[i].ToString());
+                this.EN_NoteList.Items.Add(NoteName[i]);
             }
         }
 
@@ -361,14 +361,13 @@ namespace EN_ITBC2
                 if (ns_wiget.CanWrite == true && ns_wiget.DataAvailable == true)
                 {
 
-                    int readSetting = ns_wiget.ReadTimeout;
                     ns_wiget.ReadTimeout = 500;
                     try
                     {
                         // At most 2048 bytes are taken per tick, so a longer burst is handled over
                         // several ticks.
                         byte[] read_buf = new byte[2048];
-                        Array.Clear(read_buf, 0, 2048);
+                        Array.Clear(read_buf, 0, read_buf.Length);
                         int n = ns_wiget.Read(read_buf, 0, read_buf.Length);
                         // Only the n bytes read are decoded.
                         char[] read_chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(n)];
