@@ -371,20 +371,18 @@ namespace EN_ITBC2
                         int n = ns_wiget.Read(read_buf, 0, read_buf.Length);
                         // Only the n bytes read are decoded.
                         char[] read_chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(n)];
-                        string s1 = new string(read_chars, 0, ITBC_Decoder.GetChars(read_buf, 0, n, read_chars, 0));
-                        string s2 = ITBC_Rest + s1;
+                        string read_text = ITBC_Rest + new string(read_chars, 0, ITBC_Decoder.GetChars(read_buf, 0, n, read_chars, 0));
 
-                        string[] lines = s2.Split('\n');
+                        string[] lines = read_text.Split('\n');
                         // The last part has no '\n' yet, so it waits for the rest of its line.
                         ITBC_Rest = lines[lines.Length - 1];
 
                         for (int i = 0; i < lines.Count() - 1; i++)
                         {
-                            string s4 = lines[i];
                             // Split on ':' before unescaping, so [COLON] and [K] can carry a
                             // literal colon inside a field. For example, "INPUT:'a[COLON]b'" gives
                             // ["INPUT", "a:b"].
-                            string[] sbs2= s4.Split(':');
+                            string[] sbs2= lines[i].Split(':');
                             for (int j = 0; j < sbs2.Count(); j++)
                             {
                                 sbs2[j] = sbs2[j].Replace("[COLON]", ":");
@@ -417,7 +415,6 @@ namespace EN_ITBC2
                                     if (sbs2[1].Length > 1)
                                     {
                                         sbs2[1] = sbs2[1].Trim();
-                                        string NewNote = sbs2[1];
                                         StatusText1.Text = "[ITBC2]:ITBCデータ受信";
                                         // INPUTadd continues the last line of the note, and INPUT
                                         // starts a new line.
@@ -425,11 +422,11 @@ namespace EN_ITBC2
                                         {
                                             if (sbs2[0] == "INPUTadd")
                                             {
-                                                Evernote_Update(Evernote_Base, Note_BaseID, NewNote,false);
+                                                Evernote_Update(Evernote_Base, Note_BaseID, sbs2[1],false);
                                             }
                                             else
                                             {
-                                                Evernote_Update(Evernote_Base, Note_BaseID, NewNote, true);
+                                                Evernote_Update(Evernote_Base, Note_BaseID, sbs2[1], true);
                                             }
                                         }
                                         catch (Exception ex)
