@@ -382,21 +382,21 @@ namespace EN_ITBC2
                             // Split on ':' before unescaping, so [COLON] and [K] can carry a
                             // literal colon inside a field. For example, "INPUT:'a[COLON]b'" gives
                             // ["INPUT", "a:b"].
-                            string[] sbs2= lines[i].Split(':');
-                            for (int j = 0; j < sbs2.Count(); j++)
+                            string[] args = lines[i].Split(':');
+                            for (int j = 0; j < args.Count(); j++)
                             {
-                                sbs2[j] = sbs2[j].Replace("[COLON]", ":");
-                                sbs2[j] = sbs2[j].Replace("[CR]", "\n");
-                                sbs2[j] = sbs2[j].Replace("[AP]", "'");
-                                sbs2[j] = sbs2[j].Replace("[K]", ":");
-                                sbs2[j] = sbs2[j].Replace("\r", "");
-                                if (sbs2[j].Length > 0 && sbs2[j].Substring(0, 1) == "'")
+                                args[j] = args[j].Replace("[COLON]", ":");
+                                args[j] = args[j].Replace("[CR]", "\n");
+                                args[j] = args[j].Replace("[AP]", "'");
+                                args[j] = args[j].Replace("[K]", ":");
+                                args[j] = args[j].Replace("\r", "");
+                                if (args[j].Length > 0 && args[j].Substring(0, 1) == "'")
                                 {
-                                    sbs2[j] = sbs2[j].Substring(1);
+                                    args[j] = args[j].Substring(1);
                                 }
-                                if (sbs2[j].Length > 0 && sbs2[j].Substring(sbs2[j].Length - 1, 1) == "'")
+                                if (args[j].Length > 0 && args[j].Substring(args[j].Length - 1, 1) == "'")
                                 {
-                                    sbs2[j] = sbs2[j].Substring(0, sbs2[j].Length - 1);
+                                    args[j] = args[j].Substring(0, args[j].Length - 1);
                                 }
                             }
 
@@ -405,28 +405,28 @@ namespace EN_ITBC2
 
                             // Lines with no colon are ignored, so even READY must arrive as
                             // "READY:" followed by something.
-                            if (sbs2.Count() > 1)
+                            if (args.Count() > 1)
                             {
                                 //引数に分割しました。
-                                if (sbs2[0] == "INPUT" || sbs2[0]=="INPUTadd")
+                                if (args[0] == "INPUT" || args[0]=="INPUTadd")
                                 {
                                     // The argument must be longer than one character before
                                     // trimming, so one-character input is dropped.
-                                    if (sbs2[1].Length > 1)
+                                    if (args[1].Length > 1)
                                     {
-                                        sbs2[1] = sbs2[1].Trim();
+                                        args[1] = args[1].Trim();
                                         StatusText1.Text = "[ITBC2]:ITBCデータ受信";
                                         // INPUTadd continues the last line of the note, and INPUT
                                         // starts a new line.
                                         try
                                         {
-                                            if (sbs2[0] == "INPUTadd")
+                                            if (args[0] == "INPUTadd")
                                             {
-                                                Evernote_Update(Evernote_Base, Note_BaseID, sbs2[1],false);
+                                                Evernote_Update(Evernote_Base, Note_BaseID, args[1],false);
                                             }
                                             else
                                             {
-                                                Evernote_Update(Evernote_Base, Note_BaseID, sbs2[1], true);
+                                                Evernote_Update(Evernote_Base, Note_BaseID, args[1], true);
                                             }
                                         }
                                         catch (Exception ex)
@@ -439,7 +439,7 @@ namespace EN_ITBC2
                                 }
 
                                 //[1]認証要求に対する応答。
-                                if (sbs2[0] == "Username" || sbs2[0] == "Password")
+                                if (args[0] == "Username" || args[0] == "Password")
                                 {
                                     StatusText1.Text = "[ITBC2]:認証中";
 
@@ -458,7 +458,7 @@ namespace EN_ITBC2
 
                                 //[2]READY通信=通信が確立した場合
 
-                                if (sbs2[0] == "READY")
+                                if (args[0] == "READY")
                                 {
                                     Ready = true;
                                     StatusText1.Text = "[ITBC2]:通信確立しました";
