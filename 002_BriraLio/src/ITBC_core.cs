@@ -277,7 +277,7 @@ namespace BriraLio
                             string[] MultiLine = text.Split('\n');
 
                             addnum = 0;
-                            for (j = 0; j < MultiLine.Count<string>(); j++)
+                            for (j = 0; j < MultiLine.Count(); j++)
                             {
                                 if (Toto == false)
                                 {
@@ -312,7 +312,6 @@ namespace BriraLio
             //引数2:折り返し幅
             //引数3:HTMLとして出力するための改行記号（htmlCR=trueで[<br>]となる。いずれの場合も[\r\n]も生成される） 
             string COMPSTRTEXT;
-            string TMP;
 
             List<string> tCL = new List<string>();
             List<string> leftStr = new List<string>();
