@@ -261,14 +261,14 @@ namespace BriraLio
 
                         if ((Cmd[1] == "INPUTTEXT"))
                         {
-                            bool Toto;
+                            bool NewLine;
                             string text;
                             int addnum;
 
-                            Toto = false;
+                            NewLine = false;
                             if ((BackLog.Count == 0))
                             {
-                                Toto = true;
+                                NewLine = true;
                             }
 
                             text = Cmd[2].Replace("@[COLON]", ":");
@@ -279,10 +279,10 @@ namespace BriraLio
                             addnum = 0;
                             for (j = 0; j < MultiLine.Count(); j++)
                             {
-                                if (Toto == false)
+                                if (NewLine == false)
                                 {
                                     BackLog[BackLog.Count - 1] += MultiLine[j];
-                                    Toto = true;
+                                    NewLine = true;
                                     addnum += MultiLine[j].Length;
                                 }
                                 else
