@@ -71,14 +71,14 @@ namespace BriraLio
             set { ClearMaxLine = value; }
         }
 
-        private void TCP_Recv(TcpClient listener, NetworkStream stream, String Data)
+        private void TCP_Recv(TcpClient client, NetworkStream stream, String Data)
         {
             Debug.Print("ITBC3_Core : Comming - TCP >{0}", Data);
 
             List<String> CL2 = ParseControlCommand(Data);
             foreach (string str in CL2)
             {
-                CommTCP.Transmit(listener, str);
+                CommTCP.Transmit(client, str);
             }
         }
 

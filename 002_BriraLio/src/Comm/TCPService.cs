@@ -9,7 +9,7 @@ namespace BriraLio.Comm
 {
     public class TCPService
     {
-        public delegate void GetCommandHandler(TcpClient listener, NetworkStream stream, String Data);
+        public delegate void GetCommandHandler(TcpClient client, NetworkStream stream, String Data);
         public event GetCommandHandler Receive;
 
         private TcpListener Listener;
